@@ -1,0 +1,35 @@
+using LichOff.Agent;
+using UnityEngine;
+
+namespace LichOff.System {
+    /// <summary>
+    /// Needs a trigger collider; entering starts burn damage over time and leaving stops it.
+    /// </summary>
+    [RequireComponent(typeof(CapsuleCollider))]
+    public class Tickdamage : MonoBehaviour
+    {
+        private CapsuleCollider dc;
+
+        // Start is called before the first frame update
+        void Start()
+        {
+        
+        }
+
+        // Update is called once per frame
+        void Update()
+        {
+        
+        }
+
+        void OnTriggerEnter(Collider other) {
+            // Every collider entering must carry a Player, or GetComponent gives null and the call
+            // throws.
+            other.GetComponent<Player>().StartReceivingBurning();
+        }
+
+        private void OnTriggerExit(Collider other) {
+            other.GetComponent<Player>().StopReceivingBurning();
+        }
+    }
+}
