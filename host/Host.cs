@@ -127,7 +127,7 @@ public static class Host {
         inputManager.playerPrefab = MakePriest();
         Set(playerManager, ("playerPrefab", inputManager.playerPrefab), ("inputManager", inputManager), ("lichifyRate", 0.5f),
             ("playerMaterials", new[] {new Material {name = "Red"}, new Material {name = "Blue"}}),
-            ("playerSpawn", new[] {Make("Spawn 1", -3), Make("Spawn 2", 3)}), ("lichPrefab", Make("Lich", active: false)));
+            ("playerSpawn", new[] {Make("Spawn 1", -3), Make("Spawn 2", 3)}), ("lichPrefab", MakeLich()));
 
         var hud = Make("HUD").AddComponent<HUDController>();
         Set(hud, ("timerText", timerText), ("playerOneHP", playerOneHP), ("playerTwoHP", playerTwoHP),
@@ -135,6 +135,14 @@ public static class Host {
             ("gameOverScreen", gameOverScreen), ("gameOverText", gameOverText),
             ("camera", camera.AddComponent<Camera>()), ("playerManager", playerManager));
         Set(Make("Round").AddComponent<RoundManager>(), ("hudController", hud), ("roundDurationSeconds", 60), ("playerManager", playerManager));
+    }
+
+    static GameObject MakeLich() {
+        var lich = Make("Lich", active: false);
+        var audio = lich.AddComponent<AudioSource>();
+        audio.clip = Clip("lich rises");
+        audio.playOnAwake = true;
+        return lich;
     }
 
     // The priest prefab: inactive, copied by PlayerInputManager.JoinPlayer.

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using LichOff.Agent;
 using LichOff.System;
 using UnityEngine;
 using Xunit;
@@ -23,4 +26,19 @@ public abstract class Game {
             Host.Command(line);
         return output.ToString();
     }
+
+    // Starts a round with two priests at their spawns.
+    protected (Player, Player) JoinTwo() {
+        Run("click Start", "join", "join", "wait 0.1");
+        return (Priest(1), Priest(2));
+    }
+
+    protected static Player Priest(int number) =>
+        UnityEngine.Object.FindObjectsOfType<Player>().Single(p => p.PlayerNumber == number);
+
+    protected static int Count(string name) =>
+        UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == name);
+
+    protected static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 }

@@ -11,6 +11,12 @@ namespace UnityEngine {
 
     public class AudioSource : Component {
         public AudioClip clip;
+        public bool playOnAwake;
+
+        void OnEnable() {
+            if (playOnAwake)
+                Play();
+        }
 
         public void Play() => PlayOneShot(clip);
         public void PlayOneShot(AudioClip clip) => Console.WriteLine($"{gameObject.name} sound {clip.name}");
