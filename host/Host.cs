@@ -23,7 +23,7 @@ public static class Host {
     public static void Main() {
         Boot();
         string line;
-        while ((line = Console.ReadLine()) != null)
+        while (!Application.Quitted && (line = Console.ReadLine()) != null)
             Command(line);
     }
 

@@ -68,6 +68,13 @@ public class HUDController : MonoBehaviour
         EventManager.StartListening<int>(EventNames.PlayerDied, PriestSentToMaker);
     }
 
+    private void OnDestroy() {
+        EventManager.StopListening<int, float>(EventNames.PlayerHealthChanged, OnPlayerHealthChanged);
+        EventManager.StopListening<TimeSpan>(EventNames.TimeRemainingUpdate, SetRemainingTime);
+        EventManager.StopListening(EventNames.RoundOver, OnRoundOver);
+        EventManager.StopListening<int>(EventNames.PlayerDied, PriestSentToMaker);
+    }
+
     public void SetTimerText(string t) {
         timerText.text = t;
     }
@@ -81,9 +88,11 @@ public class HUDController : MonoBehaviour
     }
 
     public void ContinuePressed() {
+        pauseObject.SetActive(false);
     }
 
     public void ExitPressed() {
+        Application.Quit();
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity: the frame loop that the host runs, with Time and Debug.
+// Stand-in for Unity: the frame loop that the host runs, with Time, Debug and Application.
 // Not Unity's code; only what the game, the host and the tests call.
 using System;
 using System.Collections;
@@ -48,6 +48,7 @@ namespace UnityEngine {
             Physics.contacts.Clear();
             time = fixedTime = 0;
             Time.time = 0;
+            Application.Quitted = false;
         }
 
         static IEnumerable<Component> Live() =>
@@ -74,5 +75,11 @@ namespace UnityEngine {
     public static class Debug {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogException(Exception exception) => Console.WriteLine($"{exception.GetType().Name}: {exception.Message}");
+    }
+
+    public static class Application {
+        // Set by Quit: the host ends its loop.
+        public static bool Quitted { get; internal set; }
+        public static void Quit() => Quitted = true;
     }
 }

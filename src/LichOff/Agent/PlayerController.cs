@@ -71,6 +71,11 @@ namespace LichOff.Agent {
             EventManager.StartListening(EventNames.RoundOver, RoundOver);
         }
 
+        private void OnDestroy() {
+            EventManager.StopListening<int>(EventNames.PlayerDied, PriestSentToMaker);
+            EventManager.StopListening(EventNames.RoundOver, RoundOver);
+        }
+
         // Input System
         
         public void OnMove(InputAction.CallbackContext ctx) {
