@@ -93,10 +93,10 @@ public static class Host {
     // Sets fields, private [SerializeField] ones too, as Unity reads them from a scene.
     public static T Set<T>(T target, params (string field, object value)[] fields) {
         foreach (var (field, value) in fields) {
-            var type = target.GetType();
-            while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
-                type = type.BaseType;
-            type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+            FieldInfo f = null;
+            for (var type = target.GetType(); f == null; type = type.BaseType)
+                f = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            f.SetValue(target, value);
         }
         return target;
     }

@@ -10,15 +10,18 @@ public class EventManagerTests : Game {
         Callback<int> one = a => heard += $"1:{a}";
         Callback<int, float> two = (a, b) => heard += $"2:{a},{b}";
         Callback<int, int, string> three = (a, b, c) => heard += $"3:{a},{b},{c}";
+        void TriggerAll() {
+            EventManager.TriggerEvent(EventNames.RoundOver);
+            EventManager.TriggerEvent(EventNames.PlayerDied, 2);
+            EventManager.TriggerEvent(EventNames.PlayerHealthChanged, 1, 0.5f);
+            EventManager.TriggerEvent(EventNames.TimeRemainingUpdate, 1, 2, "x");
+        }
         EventManager.StartListening(EventNames.RoundOver, none);
         EventManager.StartListening(EventNames.PlayerDied, one);
         EventManager.StartListening(EventNames.PlayerHealthChanged, two);
         EventManager.StartListening(EventNames.TimeRemainingUpdate, three);
         EventManager.StartListening(EventNames.PlayerDied, one);
-        EventManager.TriggerEvent(EventNames.RoundOver);
-        EventManager.TriggerEvent(EventNames.PlayerDied, 2);
-        EventManager.TriggerEvent(EventNames.PlayerHealthChanged, 1, 0.5f);
-        EventManager.TriggerEvent(EventNames.TimeRemainingUpdate, 1, 2, "x");
+        TriggerAll();
         Assert.Equal("01:21:22:1,0.53:1,2,x", heard);
 
         heard = "";
@@ -26,10 +29,7 @@ public class EventManagerTests : Game {
         EventManager.StopListening(EventNames.PlayerDied, one);
         EventManager.StopListening(EventNames.PlayerHealthChanged, two);
         EventManager.StopListening(EventNames.TimeRemainingUpdate, three);
-        EventManager.TriggerEvent(EventNames.RoundOver);
-        EventManager.TriggerEvent(EventNames.PlayerDied, 2);
-        EventManager.TriggerEvent(EventNames.PlayerHealthChanged, 1, 0.5f);
-        EventManager.TriggerEvent(EventNames.TimeRemainingUpdate, 1, 2, "x");
+        TriggerAll();
         Assert.Equal("1:2", heard);
         Assert.False(EventManager.EventDictionary.ContainsKey(EventNames.RoundOver));
     }
