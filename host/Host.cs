@@ -125,7 +125,7 @@ public static class Host {
         var playerManager = players.AddComponent<PlayerManager>();
         var inputManager = players.AddComponent<PlayerInputManager>();
         inputManager.playerPrefab = MakePriest();
-        Set(playerManager, ("playerPrefab", inputManager.playerPrefab), ("inputManager", inputManager), ("lichifyRate", 0.5f),
+        Set(playerManager, ("playerPrefab", inputManager.playerPrefab), ("inputManager", inputManager), ("lichifyRate", 30f),
             ("playerMaterials", new[] {new Material {name = "Red"}, new Material {name = "Blue"}}),
             ("playerSpawn", new[] {Make("Spawn 1", -3), Make("Spawn 2", 3)}), ("lichPrefab", MakeLich()));
 

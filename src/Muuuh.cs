@@ -5,10 +5,10 @@ public class Muuuh : MonoBehaviour
 {
 
     /// <summary>
-    /// Set in the inspector; Start unloads this scene asynchronously.
+    /// The scene's name, set in the inspector; Start unloads this scene asynchronously.
     /// </summary>
     [SerializeField] 
-    Scene mainScene;
+    string mainScene;
     // Start is called before the first frame update
     void Start()
     {

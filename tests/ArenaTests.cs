@@ -41,10 +41,7 @@ public class ArenaTests : Game {
         one.transform.position = new Vector3(-3, 0, 0);
         Run("wait 1");
         Assert.InRange(one.Health(), 59, 61);
-        var crate = new GameObject("Crate");
-        crate.AddComponent<Rigidbody>();
-        crate.AddComponent<BoxCollider>();
-        crate.transform.position = new Vector3(-7, 0, 0);
+        DropCrate(-7);
         Assert.DoesNotContain("Exception", Run("wait 0.1"));
     }
 
@@ -52,10 +49,22 @@ public class ArenaTests : Game {
     public void TheBurnZoneBurnsPriestsInside() {
         var (_, two) = JoinTwo();
         two.transform.position = new Vector3(7, 0, 0);
-        Run("wait 1");
+        Assert.DoesNotContain("grunt", Run("wait 1"));
         Assert.InRange(two.Health(), 89, 91);
         two.transform.position = new Vector3(3, 0, 0);
         Run("wait 1");
         Assert.InRange(two.Health(), 89, 91);
+        var crate = DropCrate(7);
+        Run("wait 0.1");
+        crate.transform.position = Vector3.zero;
+        Assert.DoesNotContain("Exception", Run("wait 0.1"));
+    }
+
+    static GameObject DropCrate(float x) {
+        var crate = new GameObject("Crate");
+        crate.AddComponent<Rigidbody>();
+        crate.AddComponent<BoxCollider>();
+        crate.transform.position = new Vector3(x, 0, 0);
+        return crate;
     }
 }

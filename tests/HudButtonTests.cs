@@ -13,7 +13,7 @@ public class HudButtonTests : Game {
         JoinTwo().Item2.TakeDamage(50, false);
         var log = Run("wait 64");
         Assert.EndsWith("gameover=Player 2 wins!\n", log);
-        Assert.Equal(3, log.Split(" Die\n").Length);
+        Assert.Equal(2, log.Split(" Die\n").Length);
         Assert.DoesNotContain("Exception", log);
     }
 

@@ -38,11 +38,16 @@ public class PriestTests : Game {
     [Fact]
     public void PushShovesThePriestInFrontOncePerCooldown() {
         JoinTwo();
-        var log = Run("1 Aim 1 0", "wait 0.1", "1 Push 0.5", "1 Push 1", "wait 0.5", "1 Push 1", "wait 0.3");
+        Assert.DoesNotContain("HIT", Run("1 Aim 1 0", "wait 0.1", "1 Push 1", "wait 1.1"));
+        Run("2 Move -1 0", "wait 0.7", "2 Move 0 0", "wait 0.3");
+        var x = Priest(2).transform.position.x;
+        output.GetStringBuilder().Clear();
+        var log = Run("1 Push 0.5", "1 Push 1", "wait 0.5", "1 Push 1", "wait 0.3");
         Assert.Single(log.Split("Throw").Skip(1));
-        Assert.Contains("Player 1 Throw\nHIT\nHit player!\n", log);
-        Assert.InRange(Priest(2).transform.position.x, 4.5f, 5.1f);
-        Assert.Contains("Player 1 Throw\nHIT\nHit player!\n", Run("wait 1", "1 Push 1"));
+        Assert.StartsWith("Player 1 Throw\nHIT\nHit player!\n", log);
+        Assert.InRange(Priest(2).transform.position.x - x, 1.3f, 2.1f);
+        output.GetStringBuilder().Clear();
+        Assert.Contains("Player 1 Throw", Run("wait 1", "1 Push 1"));
     }
 
     [Fact]
@@ -78,7 +83,7 @@ public class PriestTests : Game {
     }
 
     [Fact]
-    public void DeathIsSentOnceAndStopsBothPriests() {
+    public void DeathIsSentOnceAndStopsOnlyTheDeadPriest() {
         var (one, two) = JoinTwo();
         int deaths = 0;
         EventManager.StartListening<int>(EventNames.PlayerDied, n => deaths++);
@@ -86,10 +91,11 @@ public class PriestTests : Game {
         one.TakeDamage(10, false);
         Assert.Equal(0, one.Health());
         Assert.Equal(1, deaths);
-        Assert.Equal("Player 1 Die\nPlayer 2 Die\nLich sound lich rises\nPlayer 1 sound sent to maker\n", log);
-        Assert.Equal(RigidbodyConstraints.FreezeAll, two.GetComponent<Rigidbody>().constraints);
-        Run("2 Move 1 0", "wait 0.5");
-        Assert.Equal(3f, two.transform.position.x);
+        Assert.Equal("Player 1 Die\nLich sound lich rises\nPlayer 1 sound sent to maker\n", log);
+        Assert.Equal(RigidbodyConstraints.FreezeAll, one.GetComponent<Rigidbody>().constraints);
+        Run("1 Move 1 0", "2 Move 1 0", "wait 0.5");
+        Assert.Equal(-3f, one.transform.position.x);
+        Assert.InRange(two.transform.position.x, 4f, 6f);
     }
 
     [Fact]
@@ -117,6 +123,15 @@ public class PriestTests : Game {
         Assert.Equal(left, two.Health());
         var camera = Object.FindObjectOfType<Camera>().transform;
         Assert.Equal(one.transform.position - camera.forward * 20, camera.position);
+    }
+
+    [Fact]
+    public void AnEvenDrainEndsAtOneDeath() {
+        var (_, two) = JoinTwo();
+        var log = Run("wait 66");
+        Assert.Single(log.Split(" Die").Skip(1));
+        Assert.True(two.Health() > 0);
+        Assert.EndsWith("gameover=Player 1 wins!\n", log);
     }
 
     [Fact]

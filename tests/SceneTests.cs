@@ -2,7 +2,6 @@ using System;
 using LichOff.System;
 using LichOff.Util;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SceneTests : Game {
@@ -20,7 +19,7 @@ public class SceneTests : Game {
     [Fact]
     public void MuuuhUnloadsItsSceneWhenItStarts() {
         Run("click Start");
-        Host.Set(new GameObject("Muuuh").AddComponent<Muuuh>(), ("mainScene", SceneManager.GetSceneByName("LichOff_Arena")));
+        Host.Set(new GameObject("Muuuh").AddComponent<Muuuh>(), ("mainScene", "LichOff_Arena"));
         Assert.Contains("scenes=main timer=", Run("wait 0.1"));
         Assert.Null(UnityEngine.Object.FindObjectOfType<Flamez>());
     }

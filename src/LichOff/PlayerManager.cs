@@ -46,10 +46,12 @@ namespace LichOff {
             if (!lichify)
                 return;
 
-            // After RoundOver every player loses lichifyRate per frame, not per second, with no
-            // grunt sound.
+            // After RoundOver every player loses lichifyRate per second, with no grunt sound, until
+            // the first death stops the drain.
             foreach (var priest in players) {
-                priest.TakeDamage(lichifyRate, false);
+                if (!lichify)
+                    break;
+                priest.TakeDamage(lichifyRate * Time.deltaTime, false);
             }
         }
 

@@ -24,7 +24,6 @@ namespace UnityEngine.SceneManagement {
 
         public static int sceneCount => loaded.Count;
         public static Scene GetSceneAt(int index) => new Scene {name = loaded[index]};
-        public static Scene GetSceneByName(string name) => new Scene {name = name};
 
         public static void LoadScene(string sceneName) {
             foreach (var o in Engine.objects.ToList())
@@ -42,10 +41,10 @@ namespace UnityEngine.SceneManagement {
             return new AsyncOperation();
         }
 
-        public static AsyncOperation UnloadSceneAsync(Scene scene) {
-            foreach (var o in Engine.objects.Where(o => o.scene.name == scene.name).ToList())
+        public static AsyncOperation UnloadSceneAsync(string sceneName) {
+            foreach (var o in Engine.objects.Where(o => o.scene.name == sceneName).ToList())
                 o.Kill();
-            loaded.Remove(scene.name);
+            loaded.Remove(sceneName);
             return new AsyncOperation();
         }
 

@@ -86,7 +86,7 @@ namespace LichOff.Agent {
             }
 
             if (isBurning) {
-                TakeDamage(BurningPerSecond * Time.deltaTime);
+                TakeDamage(BurningPerSecond * Time.deltaTime, false);
             }
         }
 

@@ -100,7 +100,7 @@ namespace LichOff.Agent {
                 // Reset to default
                 pushWait = PushWaitSeconds;
                 animator.SetTrigger("Throw");
-                if (Physics.Raycast(transform.position, transform.forward, out RaycastHit hit)) {
+                if (Physics.Raycast(transform.position, transform.forward, out RaycastHit hit, PushDistance)) {
                     Debug.Log("HIT");
                     if (hit.collider.gameObject.tag == "Player") {
                         Debug.Log("Hit player!");
@@ -211,8 +211,8 @@ namespace LichOff.Agent {
         }
 
         private void PriestSentToMaker(int playerNumber) {
-            // Ignore if dead priest is currently being healed
-            if (otherPlayer != null && otherPlayer.PlayerNumber == playerNumber) {
+            // Ignore another priest's death, and one that this priest is healing
+            if (GetComponent<Player>().PlayerNumber != playerNumber || otherPlayer != null && otherPlayer.PlayerNumber == playerNumber) {
                 return;
             }
             animator.SetTrigger("Die");

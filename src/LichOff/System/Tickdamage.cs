@@ -23,12 +23,17 @@ namespace LichOff.System {
         }
 
         void OnTriggerEnter(Collider other) {
-            // Every collider entering must carry a Player, or GetComponent gives null and the call
-            // throws.
+            // Only Player-tagged colliders burn, as in AOEHeal.
+            if (!other.CompareTag("Player"))
+                return;
+
             other.GetComponent<Player>().StartReceivingBurning();
         }
 
         private void OnTriggerExit(Collider other) {
+            if (!other.CompareTag("Player"))
+                return;
+
             other.GetComponent<Player>().StopReceivingBurning();
         }
     }
