@@ -39,7 +39,7 @@ namespace LichOff.System {
             Delegate del;
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
-                _eventDictionary[eventName] = (Callback) Delegate.Combine((Callback) del, handler);
+                _eventDictionary[eventName] = Delegate.Combine(del, handler);
             }
         }
 
@@ -49,7 +49,7 @@ namespace LichOff.System {
             Delegate del;
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
-                _eventDictionary[eventName] = (Callback<T>) Delegate.Combine((Callback<T>) del, handler);
+                _eventDictionary[eventName] = Delegate.Combine(del, handler);
             }
         }
 
@@ -59,7 +59,7 @@ namespace LichOff.System {
             Delegate del;
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
-                _eventDictionary[eventName] = (Callback<T, U>) Delegate.Combine((Callback<T, U>) del, handler);
+                _eventDictionary[eventName] = Delegate.Combine(del, handler);
             }
         }
 
@@ -70,7 +70,7 @@ namespace LichOff.System {
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
                 _eventDictionary[eventName] =
-                    (Callback<T, U, V>) Delegate.Combine((Callback<T, U, V>) del, handler);
+                    Delegate.Combine(del, handler);
             }
         }
 
@@ -93,7 +93,7 @@ namespace LichOff.System {
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
                 _eventDictionary[eventName] =
-                    (Callback) Delegate.Remove((Callback) del, handler);
+                    Delegate.Remove(del, handler);
             }
 
             // Drops the key once the last handler is removed, so a later listener may use a new
@@ -111,7 +111,7 @@ namespace LichOff.System {
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
                 _eventDictionary[eventName] =
-                    (Callback<T>) Delegate.Remove((Callback<T>) del, handler);
+                    Delegate.Remove(del, handler);
             }
 
             OnListenerRemoved(eventName, handler);
@@ -127,7 +127,7 @@ namespace LichOff.System {
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
                 _eventDictionary[eventName] =
-                    (Callback<T, U>) Delegate.Remove((Callback<T, U>) del, handler);
+                    Delegate.Remove(del, handler);
             }
 
             OnListenerRemoved(eventName, handler);
@@ -143,7 +143,7 @@ namespace LichOff.System {
 
             if (_eventDictionary.TryGetValue(eventName, out del)) {
                 _eventDictionary[eventName] =
-                    (Callback<T, U, V>) Delegate.Remove((Callback<T, U, V>) del, handler);
+                    Delegate.Remove(del, handler);
             }
 
             OnListenerRemoved(eventName, handler);
