@@ -107,14 +107,12 @@ namespace LichOff {
 
             if (lichifyTarget != null)
                 return;
-            {
-                // Player numbers are 1-based list positions.
-                lichifyTarget = players[playerNumber - 1];
-                var tr = lichifyTarget.transform;
 
-                Instantiate(lichPrefab, tr.position, tr.rotation);
-            }
+            // Player numbers are 1-based list positions.
+            lichifyTarget = players[playerNumber - 1];
+            var tr = lichifyTarget.transform;
 
+            Instantiate(lichPrefab, tr.position, tr.rotation);
 
             EventManager.StopListening<int>(EventNames.PlayerDied, OnPlayerDied);
         }
